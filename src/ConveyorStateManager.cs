@@ -89,8 +89,7 @@ public class ConveyorStateManager : MonoBehaviour
             // Adding rather than resetting keeps the cadence steady when a frame overshoots the
             // delay.
             motivationalStringTimer += motivationalStringChangeDelay;
-            // Random.value can be exactly 1, which would index one past the end of the array.
-            motivationalTV.SetText(motivationalStrings[(int)(Random.value * motivationalStrings.Length)]);
+            motivationalTV.SetText(motivationalStrings[Random.Range(0, motivationalStrings.Length)]);
         }
     }
 

@@ -53,8 +53,7 @@ public class GameManager : MonoBehaviour
 
     public void PlayLowJumpscare(float volume)
     {
-        // Random.value can be exactly 1, which would index one past the end.
-        jumpscareAudioSource.clip = lowJumpScares[(int)(Random.value * lowJumpScares.Length)];
+        jumpscareAudioSource.clip = lowJumpScares[Random.Range(0, lowJumpScares.Length)];
         jumpscareAudioSource.volume = volume;
         jumpscareAudioSource.pitch = Random.Range(0.9f, 1.1f);
         jumpscareAudioSource.Play();
@@ -62,7 +61,7 @@ public class GameManager : MonoBehaviour
 
     public void PlayLoudJumpscare(float volume)
     {
-        jumpscareAudioSource.clip = loudJumpScares[(int)(Random.value * loudJumpScares.Length)];
+        jumpscareAudioSource.clip = loudJumpScares[Random.Range(0, loudJumpScares.Length)];
         jumpscareAudioSource.volume = volume;
         jumpscareAudioSource.pitch = Random.Range(0.8f, 1.2f);
         jumpscareAudioSource.Play();

@@ -83,8 +83,7 @@ public class MeatSpawner : MonoBehaviour
 
     Meat GetRandomMeatPrefab()
     {
-        // Random.value can be exactly 1, which would index one past the end.
-        int index = (int)(Random.value * meatPrefabs.Length);
+        int index = Random.Range(0, meatPrefabs.Length);
         return meatPrefabs[index];
     }
 

@@ -86,7 +86,11 @@ public class Monster : MonoBehaviour
             }
         }
 
-        // No upper bound; stepping past the last spawn position throws when indexing the path.
+        // A monster at the last spawn position stays there.
+        if (spawnPosIndex >= spawnPath.SpawnPoses.Length - 1)
+        {
+            yield break;
+        }
         MoveTo(++spawnPosIndex, true);
         PlayRunningSound();
     }
@@ -125,7 +129,7 @@ public class Monster : MonoBehaviour
 
     void PlayRunningSound()
     {
-        var randomRunningSound = runningAudioClips[(int)(Random.value * runningAudioClips.Length)];
+        var randomRunningSound = runningAudioClips[Random.Range(0, runningAudioClips.Length)];
         audioSource.pitch = Random.Range(0.7f, 1f);
         audioSource.clip = randomRunningSound;
         audioSource.Play();
