@@ -18,7 +18,7 @@ namespace UnityEngine
         internal static List<MonoBehaviour> unstarted = new List<MonoBehaviour>();
         internal static List<Coroutine> coroutines = new List<Coroutine>();
         internal static List<GameObject> destroyed = new List<GameObject>();
-        static HashSet<(Collider, Collider)> overlaps = new HashSet<(Collider, Collider)>();
+        static List<(Collider, Collider)> overlaps = new List<(Collider, Collider)>();
         static Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
         /// <summary>
@@ -143,7 +143,7 @@ namespace UnityEngine
         {
             foreach (Collider collider in colliders)
                 collider.Place();
-            var now = new HashSet<(Collider, Collider)>();
+            var now = new List<(Collider, Collider)>();
             for (int i = 0; i < colliders.Count; i++)
             {
                 for (int j = i + 1; j < colliders.Count; j++)
@@ -152,9 +152,11 @@ namespace UnityEngine
                         now.Add((colliders[i], colliders[j]));
                 }
             }
+            var before = new HashSet<(Collider, Collider)>(overlaps);
+            var after = new HashSet<(Collider, Collider)>(now);
             foreach (var pair in now)
-                Send(pair, overlaps.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter");
-            foreach (var pair in overlaps.Where(p => !now.Contains(p) && objects.Contains(p.Item1.gameObject) && objects.Contains(p.Item2.gameObject)))
+                Send(pair, before.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter");
+            foreach (var pair in overlaps.Where(p => !after.Contains(p) && objects.Contains(p.Item1.gameObject) && objects.Contains(p.Item2.gameObject)))
                 Send(pair, "OnTriggerExit");
             overlaps = now;
         }

@@ -98,6 +98,14 @@ namespace UnityEngine
         }
 
         public Transform transform => (Transform)components[0];
+
+        /// <summary>
+        /// The first object in the running room with that name.
+        /// </summary>
+        public static GameObject Find(string name)
+        {
+            return Host.objects.FirstOrDefault(o => o.name == name);
+        }
         public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         public void SetActive(bool value)
