@@ -16,7 +16,6 @@ public static class Room
     public static void Build()
     {
         Host.Reset();
-        LayerMask.layerNames[0] = "Default";
         LayerMask.layerNames[8] = "Cone Collision";
 
         var canvas = new GameObject("Canvas");

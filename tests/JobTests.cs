@@ -122,7 +122,9 @@ public class JobTests
     {
         ConveyorStateManager conveyor = Build(skipWelcome: true);
         SetField(conveyor, "deliveryIndex", 5);
-        Wait(3f + 10f * 3f + 5f);
+        Wait(3f + 25f);
+        Assert.InRange(GameObject.Find("Key(Clone)").transform.position.x, -2f, -1.4f);
+        Wait(10f);
         Turn(0f, -25f);
         Assert.Equal("Pick up the key", GameManager.inst.currentInteractable.actionName);
         Assert.Equal(0f, GameManager.inst.currentInteractable.transform.position.x, 4);
@@ -245,6 +247,11 @@ public class JobTests
         Wait(46f);
         Assert.True(Printed("Distant Sound plays Metal Clang"));
         Assert.InRange(When("Distant Sound plays Metal Clang"), 15f, 45.1f);
+        var sound = GameObject.Find("Distant Sound");
+        Assert.InRange(new Vector2(sound.transform.position.x, sound.transform.position.z).sqrMagnitude, 20f * 20f, 60f * 60f);
+        Assert.Equal(0f, sound.transform.position.y);
+        Assert.InRange(sound.GetComponent<AudioSource>().pitch, 0.8f, 1.2f);
+        Assert.NotEqual(1f, sound.GetComponent<AudioSource>().pitch);
     }
 
     [Fact]

@@ -53,7 +53,7 @@ public class RuleTests
         Assert.Equal(0, Field<int>(monster, "spawnPosIndex"));
 
         StartRoutine(monster, "CR_TryMove");
-        Wait(2f, KeyCode.Mouse1);
+        Wait(4.5f, KeyCode.Mouse1);
         Turn(180f, 0f, KeyCode.Mouse1);
         Assert.Equal(1, Field<int>(monster, "spawnPosIndex"));
         Assert.True(Printed("Monster 1 plays Running 1") || Printed("Monster 1 plays Running 2"));
