@@ -188,10 +188,10 @@ public class JobTests
     {
         Build();
         Wait(80f);
-        float[] times = Host.lines.Where(l => l.Contains("TV Screen says")).Select(l => float.Parse(l.Substring(1, l.IndexOf(']') - 1), System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+        float[] times = Times("TV Screen says");
         Assert.True(times.Length >= 2 && times.All(t => t % 24f < 0.1f || t % 24f > 23.9f));
         var strings = Field<string[]>(ConveyorStateManager.inst, "motivationalStrings");
-        Assert.Contains(Field<TextMeshPro>(Field<TV>(ConveyorStateManager.inst, "motivationalTV"), "text").text, strings);
+        Assert.Contains(GameObject.Find("TV Screen").GetComponent<TextMeshPro>().text, strings);
     }
 
     [Fact]

@@ -34,13 +34,14 @@ static class Play
     public static bool Printed(string text) => Host.lines.Any(l => l.EndsWith("] " + text));
 
     /// <summary>
-    /// The game time of the first line that ends with the text.
+    /// The game times of the printed lines that hold the text.
     /// </summary>
-    public static float When(string text)
+    public static float[] Times(string text)
     {
-        string line = Host.lines.First(l => l.EndsWith("] " + text));
-        return float.Parse(line.Substring(1, line.IndexOf(']') - 1), CultureInfo.InvariantCulture);
+        return Host.lines.Where(l => l.Contains(text)).Select(l => float.Parse(l.Substring(1, l.IndexOf(']') - 1), CultureInfo.InvariantCulture)).ToArray();
     }
+
+    public static float When(string text) => Times("] " + text)[0];
 
     public static T Field<T>(object target, string name)
     {

@@ -83,7 +83,7 @@ namespace UnityEngine
                 if (behaviour.enabled && behaviour.started)
                     Call(behaviour, "Update");
             }
-            SendTriggers(active.SelectMany(o => o.components.OfType<Collider>()).ToList());
+            SendTriggers(Colliders().ToList());
             foreach (Rigidbody body in active.SelectMany(o => o.components.OfType<Rigidbody>()).Where(b => !b.isKinematic))
             {
                 body.velocity += Physics.gravity * deltaTime;
