@@ -40,7 +40,7 @@ public static class Room
             "jumpscareAudioSource", new GameObject("Jumpscare").AddComponent<AudioSource>(),
             "lowJumpScares", new[] { Clip("Low Scare 1", 2f), Clip("Low Scare 2", 2f) }, "loudJumpScares", new[] { Clip("Loud Scare 1", 2f), Clip("Loud Scare 2", 2f) });
 
-        var speakerSource = Sound(new GameObject("Speaker"), null, 0f);
+        var speakerSource = new GameObject("Speaker").AddComponent<AudioSource>();
         var speaker = Add<ConveyorSpeakerManager>(speakerSource.gameObject, "audioSource", speakerSource, "welcome", Clip("Welcome", 12f),
             "canNotGoToSleep", Clip("Can Not Go To Sleep", 3f), "deliverySuccess", Clip("Delivery Success", 3f), "firstDelivery", Clip("First Delivery", 10f),
             "secondDelivery", Clip("Second Delivery", 10f), "deliveryFailed", Clip("Delivery Failed", 8f));

@@ -51,7 +51,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Takes an object and its children out of the running room: a prefab, awoken only as a clone.
+        /// Takes an object and its children out of the running room: a prefab, awoken only as a clone,
+        /// or a destroyed object.
         /// </summary>
         public static void Prefab(GameObject root)
         {
@@ -95,8 +96,7 @@ namespace UnityEngine
             foreach (GameObject gameObject in destroyed)
             {
                 gameObject.transform.parent = null;
-                foreach (Transform part in gameObject.transform.GetComponentsInChildren<Transform>())
-                    objects.Remove(part.gameObject);
+                Prefab(gameObject);
             }
             destroyed.Clear();
             Input.EndFrame();
@@ -163,10 +163,19 @@ namespace UnityEngine
 
         static void Send((Collider, Collider) pair, string methodName)
         {
-            foreach (MonoBehaviour behaviour in pair.Item1.gameObject.components.OfType<MonoBehaviour>())
-                Call(behaviour, methodName, pair.Item2);
-            foreach (MonoBehaviour behaviour in pair.Item2.gameObject.components.OfType<MonoBehaviour>())
-                Call(behaviour, methodName, pair.Item1);
+            Message(pair.Item1.gameObject, methodName, pair.Item2);
+            Message(pair.Item2.gameObject, methodName, pair.Item1);
+        }
+
+        /// <summary>
+        /// Calls the method on every behaviour of the object that has it; false when none has.
+        /// </summary>
+        internal static bool Message(GameObject gameObject, string methodName, params object[] arguments)
+        {
+            bool received = false;
+            foreach (MonoBehaviour behaviour in gameObject.components.OfType<MonoBehaviour>().ToList())
+                received |= Call(behaviour, methodName, arguments);
+            return received;
         }
     }
 

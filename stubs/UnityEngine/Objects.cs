@@ -106,6 +106,7 @@ namespace UnityEngine
         {
             return Host.objects.FirstOrDefault(o => o.name == name);
         }
+
         public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         public void SetActive(bool value)
@@ -162,10 +163,7 @@ namespace UnityEngine
 
         public void SendMessage(string methodName)
         {
-            bool received = false;
-            foreach (MonoBehaviour behaviour in gameObject.components.OfType<MonoBehaviour>().ToList())
-                received |= Host.Call(behaviour, methodName);
-            if (!received)
+            if (!Host.Message(gameObject, methodName))
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
     }
