@@ -36,7 +36,7 @@ public class PlayerController : MonoBehaviour
     private float initialCameraOffset;
     private float CameraBobbingOffset
     {
-        get { return cameraTransform.position.y - initialCameraOffset; }
+        get { return cameraTransform.localPosition.y - initialCameraOffset; }
         set { cameraTransform.localPosition = new Vector3(cameraTransform.localPosition.x, initialCameraOffset + value, cameraTransform.localPosition.z); }
     }
 

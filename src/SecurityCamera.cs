@@ -33,6 +33,7 @@ public class SecurityCamera : MonoBehaviour
         if (moveTimer >= seconds)
         {
             moveTimer = 0f;
+            NextRandom();
 
             LookAtPlayer();
         }
