@@ -22,7 +22,7 @@ public class PlayerController : MonoBehaviour
     [SerializeField]
     private Light cameraFlashLight;
 
-    private float initialFlashlishIntensity;
+    private float initialFlashlightIntensity;
     private bool flashlightOn;
     [SerializeField]
     private AudioSource flashLightOnSound;
@@ -47,7 +47,7 @@ public class PlayerController : MonoBehaviour
         inst = this;
         characterController = GetComponent<CharacterController>();
         initialCameraOffset = cameraTransform.localPosition.y;
-        initialFlashlishIntensity = cameraFlashLight.intensity;
+        initialFlashlightIntensity = cameraFlashLight.intensity;
         // Everything except the "Cone Collision" layer, so the flashlight cone collider never
         // blocks the interaction ray.
         LAYER_MASK = ~LayerMask.GetMask("Cone Collision");
