@@ -28,7 +28,7 @@ public class ConveyorMonsterManager : MonoBehaviour
     }
 
     float moveTimer;
-    bool enabled;
+    bool monstersEnabled;
 
     public void OnPlayerFlashEnd()
     {
@@ -46,7 +46,7 @@ public class ConveyorMonsterManager : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (!enabled)
+        if (!monstersEnabled)
             return;
         
         moveTimer += Time.deltaTime;
@@ -64,7 +64,7 @@ public class ConveyorMonsterManager : MonoBehaviour
 
     public void Enable()
     {
-        enabled = true;
+        monstersEnabled = true;
     }
 
     void TryMove()

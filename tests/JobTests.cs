@@ -21,9 +21,9 @@ public class JobTests
             Wait(Room.Step);
         Assert.InRange(When("Conveyor Start plays Start Horn"), 17f, 27f);
         Wait(9.9f);
-        Assert.False(Field<bool>(ConveyorMonsterManager.inst, "enabled"));
+        Assert.False(Field<bool>(ConveyorMonsterManager.inst, "monstersEnabled"));
         Wait(0.2f);
-        Assert.True(Field<bool>(ConveyorMonsterManager.inst, "enabled"));
+        Assert.True(Field<bool>(ConveyorMonsterManager.inst, "monstersEnabled"));
 
         Build(skipWelcome: true);
         Wait(Room.Step);
