@@ -83,8 +83,7 @@ public class MeatSpawner : MonoBehaviour
 
     Meat GetRandomMeatPrefab()
     {
-        int index = Random.Range(0, meatPrefabs.Length);
-        return meatPrefabs[index];
+        return meatPrefabs[Random.Range(0, meatPrefabs.Length)];
     }
 
     void SpawnMeat(Meat meatPrefab)

@@ -19,13 +19,12 @@ public class MonsterSpawnPath : MonoBehaviour
 
     private void FillSpawnPoses()
     {
-        MonsterSpawnPos[] spawnPoses = new MonsterSpawnPos[transform.childCount];
+        spawnPoses = new MonsterSpawnPos[transform.childCount];
         for (int i = 0; i < transform.childCount; i++)
         {
             // Null in the array for a child without MonsterSpawnPos.
             spawnPoses[i] = transform.GetChild(i).GetComponent<MonsterSpawnPos>();
         }
-        this.spawnPoses = spawnPoses;
     }
 
     public MonsterSpawnPos this[int key]
